@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using BEPUphysics.BroadPhaseEntries;
 using BEPUphysics.Entities;
 using BEPUphysics.NarrowPhaseSystems.Pairs;
 using BEPUphysics.DataStructures;

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using BEPUphysics.BroadPhaseEntries.MobileCollidables;
 using BEPUphysics.Entities;
 using BEPUphysics.NarrowPhaseSystems.Pairs;
 namespace BEPUphysics.DeactivationManagement

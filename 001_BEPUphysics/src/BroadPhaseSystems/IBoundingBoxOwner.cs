@@ -1,0 +1,6 @@
+namespace BEPUphysics.BroadPhaseSystems
+{
+    public interface IBoundingBoxOwner
+    {
+    }
+}

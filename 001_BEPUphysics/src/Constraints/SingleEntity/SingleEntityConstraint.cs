@@ -1,0 +1,6 @@
+namespace BEPUphysics.Constraints.SingleEntity
+{
+    public abstract class SingleEntityConstraint
+    {
+    }
+}

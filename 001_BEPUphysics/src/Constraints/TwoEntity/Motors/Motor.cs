@@ -1,0 +1,6 @@
+namespace BEPUphysics.Constraints.TwoEntity.Motors
+{
+    public abstract class Motor
+    {
+    }
+}

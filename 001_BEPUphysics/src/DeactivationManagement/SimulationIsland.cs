@@ -1,0 +1,6 @@
+namespace BEPUphysics.DeactivationManagement
+{
+    public class SimulationIsland
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using BEPUphysics.Collidables;
+using BEPUphysics.CollisionRuleManagement;
+using Microsoft.Xna.Framework;
+
+namespace BEPUphysics.NarrowPhaseSystems.Pairs
+{
+    /// <summary>
+    /// A touching pair. A is always a dynamic body; the normal is the way A leaves B, and the depth
+    /// is how far they overlap (negative within the contact margin).
+    /// </summary>
+    public class CollidablePairHandler
+    {
+        public readonly Collidable CollidableA;
+        public readonly Collidable CollidableB;
+        public readonly CollisionRule Rule;
+        public readonly Vector3 Normal;
+        public float Depth;
+
+        public CollidablePairHandler(Collidable a, Collidable b, CollisionRule rule, Vector3 normal, float depth)
+        {
+            CollidableA = a;
+            CollidableB = b;
+            Rule = rule;
+            Normal = normal;
+            Depth = depth;
+        }
+    }
+}

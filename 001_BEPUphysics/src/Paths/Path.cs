@@ -1,0 +1,7 @@
+namespace BEPUphysics.Paths
+{
+    public abstract class Path<TValue>
+    {
+        public abstract TValue Evaluate(double time);
+    }
+}
