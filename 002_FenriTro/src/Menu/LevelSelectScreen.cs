@@ -78,6 +78,7 @@ namespace FenriTro.Menu
         /// </summary>
         public void Update()
         {
+            UpdateUnlockList();
             checkDPad();
             checkButtonB();
             checkButtonA();

@@ -7,7 +7,6 @@ namespace FenriTro.Menu
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Input;
     using Microsoft.Xna.Framework.GamerServices;
-    using Highscores2;
     using System.Globalization;
 
     #endregion usings

@@ -6,17 +6,11 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using BEPUphysics;
-using BEPUphysics.CollisionTests;
 using BEPUphysics.CollisionRuleManagement;
 using BEPUphysics.EntityStateManagement;
-using BEPUphysics.BroadPhaseEntries;
-using BEPUphysics.BroadPhaseEntries.MobileCollidables;
 using BEPUphysics.Entities;
 using BEPUphysics.Entities.Prefabs;
 using BEPUphysics.MathExtensions;
-using BEPUphysics.PositionUpdating;
-using BEPUphysics.CollisionShapes;
-using BEPUphysics.BroadPhaseEntries.StaticCollidables;
 
 using EasyStorage;
 using TheCansinDeferredRenderer;

@@ -6,7 +6,6 @@ namespace FenriTro.Script {
   using FenriTro;
   using System.IO;
   using FenriTro.Map;
-  using FenriTro.Misc;
   using System.Threading;
 
   /// <summary>
