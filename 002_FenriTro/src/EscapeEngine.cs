@@ -155,6 +155,9 @@ namespace FenriTro
         public EscapeEngine()
         {
             graphics = new GraphicsDeviceManager(this);
+            // The Xbox 360 build ran on the HiDef profile (an XNA project setting); the occlusion
+            // query made in LoadContent needs it.
+            graphics.GraphicsProfile = GraphicsProfile.HiDef;
             Content.RootDirectory = "Content";
             
         }
