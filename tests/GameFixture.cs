@@ -34,6 +34,18 @@ namespace FenriTro.Tests
             });
         }
 
+        /// <summary>
+        /// One pass of the platform's run loop: window and pad events, a game tick, then the work
+        /// that other threads queued for this one (a level loading on its own thread needs it).
+        /// </summary>
+        public void RunLoopOnce()
+        {
+            object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Engine);
+            platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(platform, null);
+            Engine.RunOneFrame();
+            typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        }
+
         public void Do(Action action)
         {
             Exception error = null;
