@@ -98,6 +98,8 @@ namespace FenriTro.Tests
         /// </summary>
         public void LoadLevel()
         {
+            // The player always comes through the level select, which reads the unlock save.
+            Engine.mainMenu.levelSelectScreen.UpdateUnlockList();
             Engine.Load_Level1(ref Engine.currentLevel);
             if (Engine.playerActor == null)
                 Engine.SpawnPlayer();
