@@ -301,9 +301,23 @@ namespace BEPUphysics
                 {
                     nearest = hit.Value;
                     Vector3 point = ray.Position + ray.Direction * hit.Value;
-                    Vector3 normal;
-                    float depth;
-                    BoxBox(new BoundingBox(point, point), e.BoundingBox, out normal, out depth);
+                    // The face hit is the one the point lies farthest out towards; a flat box's
+                    // thin side counts as on its face.
+                    Vector3 offset = point - e.Position, normal = Vector3.Zero;
+                    float farthest = -1;
+                    for (int axis = 0; axis < 3; axis++)
+                    {
+                        float half = Get(e.HalfExtents, axis);
+                        float outward = half > 0 ? Math.Abs(Get(offset, axis)) / half : 1;
+                        if (outward > farthest)
+                        {
+                            farthest = outward;
+                            normal = Vector3.Zero;
+                            Set(ref normal, axis, Get(offset, axis) >= 0 ? 1 : -1);
+                        }
+                    }
+                    if (Vector3.Dot(normal, ray.Direction) > 0)
+                        normal = -normal;
                     result = new RayCastResult(point, normal, hit.Value, e.CollisionInformation);
                 }
             }
