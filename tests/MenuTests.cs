@@ -159,6 +159,7 @@ namespace FenriTro.Tests
                 Menu.loadingScreen.bLoadingComplete = false;
                 Frame();
                 Frame();
+                Assert.NotNull(Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers[PlayerIndex.One]);
                 Assert.Equal(Environment.UserName, game.Engine.playerName);
                 Frame(Buttons.A);
                 Assert.True(game.Engine.bMenuMode);
