@@ -101,8 +101,6 @@ namespace FenriTro.Tests
             // The player always comes through the level select, which reads the unlock save.
             Engine.mainMenu.levelSelectScreen.UpdateUnlockList();
             Engine.Load_Level1(ref Engine.currentLevel);
-            if (Engine.playerActor == null)
-                Engine.SpawnPlayer();
             Engine.bMenuMode = false;
         }
 

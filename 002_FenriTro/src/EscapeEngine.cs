@@ -295,6 +295,7 @@ namespace FenriTro
             level.scriptManager = new Script.EscapeEngineScriptManager(this);
             level.readScriptEvents("Content/Levels/LevelGraphics/ChronodashScripts.txt");
             level.SetupButtonHelpers();
+            SpawnPlayer();
 
 
             //The ConfigurationHelper.ApplyHighStabilitySettings initializes the space for you
