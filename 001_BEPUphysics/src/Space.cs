@@ -70,7 +70,7 @@ namespace BEPUphysics
         readonly List<Entity> entities = new List<Entity>();
         readonly List<StaticMesh> meshes = new List<StaticMesh>();
         readonly List<Updateable> updateables = new List<Updateable>();
-        Dictionary<(Collidable, Collidable), CollidablePairHandler> touching = new Dictionary<(Collidable, Collidable), CollidablePairHandler>();
+        HashSet<(Collidable, Collidable)> touching = new HashSet<(Collidable, Collidable)>();
 
         public IList<Entity> Entities
         {
@@ -154,12 +154,9 @@ namespace BEPUphysics
             }
 
             var previous = touching;
-            touching = new Dictionary<(Collidable, Collidable), CollidablePairHandler>();
+            touching = new HashSet<(Collidable, Collidable)>(found.Keys);
             foreach (var entry in found)
             {
-                CollidablePairHandler pair;
-                bool wasTouching = previous.TryGetValue(entry.Key, out pair);
-                touching[entry.Key] = entry.Value;
                 if (lastSubstep)
                 {
                     Entity a = ((EntityCollidable)entry.Value.CollidableA).Entity;
@@ -168,7 +165,7 @@ namespace BEPUphysics
                     if (b != null)
                         b.Entity.contacts.Add(entry.Value);
                 }
-                if (!wasTouching)
+                if (!previous.Contains(entry.Key))
                 {
                     entry.Value.CollidableA.OnInitialCollision(entry.Value.CollidableB, entry.Value);
                     entry.Value.CollidableB.OnInitialCollision(entry.Value.CollidableA, entry.Value);
@@ -194,7 +191,7 @@ namespace BEPUphysics
                     continue;
                 Vector3 normal;
                 float depth;
-                if (mesh.Collide(box, out normal, out depth) && depth > -ContactMargin)
+                if (mesh.Collide(box, out normal, out depth))
                     contacts.Add(new CollidablePairHandler(body.CollisionInformation, mesh, rule, normal, depth));
             }
             for (int j = 0; j < bodies.Length; j++)
@@ -207,7 +204,7 @@ namespace BEPUphysics
                     continue;
                 Vector3 normal;
                 float depth;
-                if (BoxBox(box, other.BoundingBox, out normal, out depth) && depth > -ContactMargin)
+                if (BoxBox(box, other.BoundingBox, out normal, out depth))
                     contacts.Add(new CollidablePairHandler(body.CollisionInformation, other.CollisionInformation, rule, normal, depth));
             }
             return contacts;
