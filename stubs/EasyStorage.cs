@@ -10,28 +10,19 @@ namespace EasyStorage
 {
     public enum Language
     {
-        English,
-        French,
-        German,
-        Italian,
-        Japanese,
-        Spanish
+        English
     }
 
     public static class EasyStorageSettings
     {
-        public static Language[] SupportedLanguages = { Language.English };
-
         public static void SetSupportedLanguages(params Language[] languages)
         {
-            SupportedLanguages = languages;
         }
     }
 
     public enum SaveDeviceEventResponse
     {
         Nothing,
-        Prompt,
         Force
     }
 
@@ -42,12 +33,6 @@ namespace EasyStorage
 
     public class FileActionCompletedEventArgs : EventArgs
     {
-        public readonly Exception Error;
-
-        public FileActionCompletedEventArgs(Exception error)
-        {
-            Error = error;
-        }
     }
 
     public delegate void SaveCompletedEventHandler(object sender, FileActionCompletedEventArgs args);
@@ -87,13 +72,12 @@ namespace EasyStorage
         }
 
         /// <summary>
-        /// Writes on a worker thread and raises SaveCompleted when the file is written.
+        /// Writes on a worker thread and raises SaveCompleted when the write is over.
         /// </summary>
         public void SaveAsync(string containerName, string fileName, Action<Stream> saveAction)
         {
             Task.Run(() =>
             {
-                Exception error = null;
                 try
                 {
                     using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
@@ -103,12 +87,11 @@ namespace EasyStorage
                             saveAction(stream);
                     }
                 }
-                catch (Exception e)
+                finally
                 {
-                    error = e;
+                    if (SaveCompleted != null)
+                        SaveCompleted(this, new FileActionCompletedEventArgs());
                 }
-                if (SaveCompleted != null)
-                    SaveCompleted(this, new FileActionCompletedEventArgs(error));
             });
         }
 

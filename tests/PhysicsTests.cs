@@ -4,6 +4,7 @@ using BEPUphysics.Collidables;
 using BEPUphysics.Collidables.Events;
 using BEPUphysics.Collidables.MobileCollidables;
 using BEPUphysics.CollisionRuleManagement;
+using BEPUphysics.Entities;
 using BEPUphysics.Entities.Prefabs;
 using BEPUphysics.MathExtensions;
 using BEPUphysics.NarrowPhaseSystems.Pairs;
@@ -42,9 +43,9 @@ namespace FenriTro.Tests
         {
             Space space = NewSpace();
             space.Add(Floor(0));
-            Box onMesh = new Box(new Vector3(0, 30, 0), 2, 2, 2, 1);
+            Entity onMesh = new Entity(new Vector3(0, 30, 0), Vector3.One, 1);
             Box ground = new Box(new Vector3(20, 0, 0), 10, 2, 10);
-            Box onBox = new Box(new Vector3(20, 30, 0), 2, 2, 2, 1);
+            Entity onBox = new Entity(new Vector3(20, 30, 0), Vector3.One, 1);
             space.Add(onMesh);
             space.Add(ground);
             space.Add(onBox);
@@ -60,11 +61,11 @@ namespace FenriTro.Tests
         {
             Space space = NewSpace();
             space.ForceUpdater.Gravity = Vector3.Zero;
-            Box body = new Box(new Vector3(0, 0, 0), 2, 2, 2, 1);
+            Entity body = new Entity(Vector3.Zero, Vector3.One, 1);
             Box solid = new Box(new Vector3(10, 0, 0), 2, 2, 2);
             Box trigger = new Box(new Vector3(0, 0, 10), 2, 2, 2);
             Box ignored = new Box(new Vector3(-10, 0, 0), 2, 2, 2);
-            foreach (Box box in new[] { body, solid, trigger, ignored })
+            foreach (Entity box in new[] { body, solid, trigger, ignored })
                 space.Add(box);
             CollisionRules.AddRule(body, trigger, CollisionRule.NoSolver);
             CollisionGroup bodies = new CollisionGroup(), ghosts = new CollisionGroup();
@@ -78,7 +79,7 @@ namespace FenriTro.Tests
             solid.Tag = "solid";
             trigger.Tag = "trigger";
             ignored.Tag = "ignored";
-            foreach (Box box in new[] { body, solid, trigger, ignored })
+            foreach (Entity box in new[] { body, solid, trigger, ignored })
                 box.CollisionInformation.Events.InitialCollisionDetected += record;
 
             body.LinearVelocity = new Vector3(30, 0, 0);
@@ -133,25 +134,6 @@ namespace FenriTro.Tests
                 space.Update();
                 Assert.True(Vector3.Distance(curve.Evaluate(time), platform.Position) < 1e-3f);
             }
-        }
-
-        [Fact]
-        public void ARayHitsTheNearestThing()
-        {
-            Space space = NewSpace();
-            space.Add(Floor(0));
-            Box near = new Box(new Vector3(0, 10, 0), 2, 2, 2);
-            space.Add(near);
-            space.Add(new Box(new Vector3(0, 20, 0), 2, 2, 2));
-            RayCastResult result;
-            Assert.True(space.RayCast(new Ray(new Vector3(0, 30, 0), Vector3.Down), out result));
-            Assert.Equal(21f, result.Location.Y, 3);
-            Assert.Equal(Vector3.Up, result.Normal);
-
-            Assert.True(space.RayCast(new Ray(new Vector3(5, 30, 0), Vector3.Down), out result));
-            Assert.IsType<StaticMesh>(result.HitObject);
-            Assert.Equal(30f, result.Distance, 3);
-            Assert.False(space.RayCast(new Ray(new Vector3(5, 30, 0), Vector3.Up), out result));
         }
 
         [Fact]

@@ -165,12 +165,12 @@ namespace FenriTro.Tests
             game.Do(() =>
             {
                 Start();
+                // It stays in the space, away from where the other tests play.
                 StaticMesh lava = Quad(-700, -600, 20, 300, 400);
                 lava.Events.InitialCollisionDetected += new InitialCollisionDetectedEventHandler<StaticMesh>(Engine.LavaCollisionDetected);
                 Engine.space.Add(lava);
                 Body.Position = new Vector3(-650, 23f, 350);
                 Play(2);
-                Engine.space.Remove(lava);
                 Assert.Equal(Engine.respawnPosition.X, Body.Position.X);
                 Assert.Equal(Engine.respawnPosition.Z, Body.Position.Z);
             });

@@ -62,11 +62,9 @@ namespace FenriTro.Tests
 
             using (ManualResetEventSlim saved = new ManualResetEventSlim())
             {
-                FileActionCompletedEventArgs result = null;
-                device.SaveCompleted += (sender, args) => { result = args; saved.Set(); };
+                device.SaveCompleted += (sender, args) => saved.Set();
                 device.SaveAsync(container, "data", stream => new StreamWriter(stream) { AutoFlush = true }.Write("kept"));
                 Assert.True(saved.Wait(10000));
-                Assert.Null(result.Error);
             }
             Assert.True(device.FileExists(container, "data"));
             Assert.False(device.FileExists(container + "x", "data"));

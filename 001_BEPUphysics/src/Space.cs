@@ -57,8 +57,9 @@ namespace BEPUphysics
         /// from step to step.
         /// </summary>
         public const float ContactMargin = 0.05f;
-        // No dynamic body moves more than this in one substep, so it cannot pass through a thin
-        // floor.
+        // Substeps keep a dynamic body from moving more than this in one, so it cannot pass
+        // through a thin floor; at MaxSubsteps that holds up to 240 units a second at 30 steps a
+        // second, and a faster body moves farther.
         const float MaxSubstepTravel = 0.5f;
         const int MaxSubsteps = 16;
 
@@ -92,10 +93,6 @@ namespace BEPUphysics
         {
             if (spaceObject is Entity)
                 entities.Remove((Entity)spaceObject);
-            else if (spaceObject is StaticMesh)
-                meshes.Remove((StaticMesh)spaceObject);
-            else if (spaceObject is Updateable)
-                updateables.Remove((Updateable)spaceObject);
             spaceObject.Space = null;
         }
 
@@ -275,50 +272,18 @@ namespace BEPUphysics
         }
 
         /// <summary>
-        /// Returns true with the nearest hit of the ray among the meshes and bodies.
+        /// Returns true when the ray hits a mesh or a body.
         /// </summary>
         public bool RayCast(Ray ray, out RayCastResult result)
         {
             result = new RayCastResult();
-            float nearest = float.MaxValue;
             foreach (StaticMesh mesh in meshes)
-            {
-                float distance;
-                Vector3 normal;
-                if (mesh.RayCast(ray, out distance, out normal) && distance < nearest)
-                {
-                    nearest = distance;
-                    result = new RayCastResult(ray.Position + ray.Direction * distance, normal, distance, mesh);
-                }
-            }
+                if (mesh.RayCast(ray))
+                    return true;
             foreach (Entity e in entities)
-            {
-                float? hit = ray.Intersects(e.BoundingBox);
-                if (hit.HasValue && hit.Value < nearest)
-                {
-                    nearest = hit.Value;
-                    Vector3 point = ray.Position + ray.Direction * hit.Value;
-                    // The face hit is the one the point lies farthest out towards; a flat box's
-                    // thin side counts as on its face.
-                    Vector3 offset = point - e.Position, normal = Vector3.Zero;
-                    float farthest = -1;
-                    for (int axis = 0; axis < 3; axis++)
-                    {
-                        float half = Get(e.HalfExtents, axis);
-                        float outward = half > 0 ? Math.Abs(Get(offset, axis)) / half : 1;
-                        if (outward > farthest)
-                        {
-                            farthest = outward;
-                            normal = Vector3.Zero;
-                            Set(ref normal, axis, Get(offset, axis) >= 0 ? 1 : -1);
-                        }
-                    }
-                    if (Vector3.Dot(normal, ray.Direction) > 0)
-                        normal = -normal;
-                    result = new RayCastResult(point, normal, hit.Value, e.CollisionInformation);
-                }
-            }
-            return nearest < float.MaxValue;
+                if (ray.Intersects(e.BoundingBox).HasValue)
+                    return true;
+            return false;
         }
     }
 }

@@ -40,11 +40,6 @@ namespace BEPUphysics
                 workers.Add(worker);
         }
 
-        public int ThreadCount
-        {
-            get { lock (workers) return workers.Count; }
-        }
-
         /// <summary>
         /// Runs body for 0..count-1, split into one slice per worker plus one for the caller.
         /// </summary>

@@ -100,10 +100,8 @@ namespace BEPUphysics.Collidables
             return true;
         }
 
-        internal bool RayCast(Ray ray, out float distance, out Vector3 normal)
+        internal bool RayCast(Ray ray)
         {
-            distance = float.MaxValue;
-            normal = Vector3.Zero;
             for (int t = 0; t + 2 < indices.Length; t += 3)
             {
                 Vector3 a = vertices[indices[t]], b = vertices[indices[t + 1]], c = vertices[indices[t + 2]];
@@ -116,15 +114,10 @@ namespace BEPUphysics.Collidables
                 float u = Vector3.Dot(s, p) / determinant;
                 Vector3 q = Vector3.Cross(s, ab);
                 float v = Vector3.Dot(ray.Direction, q) / determinant;
-                float hit = Vector3.Dot(ac, q) / determinant;
-                if (u < 0 || v < 0 || u + v > 1 || hit < 0 || hit >= distance)
-                    continue;
-                distance = hit;
-                normal = Vector3.Normalize(Vector3.Cross(ab, ac));
-                if (Vector3.Dot(normal, ray.Direction) > 0)
-                    normal = -normal;
+                if (u >= 0 && v >= 0 && u + v <= 1 && Vector3.Dot(ac, q) / determinant >= 0)
+                    return true;
             }
-            return distance < float.MaxValue;
+            return false;
         }
     }
 }

@@ -9,10 +9,6 @@ namespace BEPUphysics.Paths
     /// </summary>
     public enum CurveEndpointBehavior
     {
-        /// <summary>Holds the end point.</summary>
-        Clamp,
-        /// <summary>Starts again from the other end.</summary>
-        Wrap,
         /// <summary>Runs back the way it came, and so back and forth.</summary>
         Mirror
     }
@@ -34,9 +30,9 @@ namespace BEPUphysics.Paths
             if (span <= 0)
                 return values[0];
             if (time < first)
-                time = MapOutside(first - time, PreLoop, span, true, first, last);
+                time = MapOutside(first - time, span, true, first, last);
             else if (time > last)
-                time = MapOutside(time - last, PostLoop, span, false, first, last);
+                time = MapOutside(time - last, span, false, first, last);
             int segment = 0;
             while (segment < times.Count - 2 && time > times[segment + 1])
                 segment++;
@@ -46,22 +42,14 @@ namespace BEPUphysics.Paths
         }
 
         /// <summary>
-        /// Brings a time that lies 'beyond' past one end of the curve back within it.
+        /// Brings a time that lies 'beyond' past one end of the curve back within it, running
+        /// back the way it came.
         /// </summary>
-        static double MapOutside(double beyond, CurveEndpointBehavior behavior, double span, bool beforeStart, double first, double last)
+        static double MapOutside(double beyond, double span, bool beforeStart, double first, double last)
         {
-            switch (behavior)
-            {
-                case CurveEndpointBehavior.Wrap:
-                    double wrapped = beyond % span;
-                    return beforeStart ? last - wrapped : first + wrapped;
-                case CurveEndpointBehavior.Mirror:
-                    double bounce = beyond % (2 * span);
-                    double offset = bounce <= span ? bounce : 2 * span - bounce;
-                    return beforeStart ? first + offset : last - offset;
-                default:
-                    return beforeStart ? first : last;
-            }
+            double bounce = beyond % (2 * span);
+            double offset = bounce <= span ? bounce : 2 * span - bounce;
+            return beforeStart ? first + offset : last - offset;
         }
     }
 }

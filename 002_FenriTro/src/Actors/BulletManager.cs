@@ -29,8 +29,6 @@ namespace FenriTro.Actors
             {
                 Bullet bullet = Bullets[i];
                 bullet.position += bullet.velocity * elapsed * Bullet.speed;
-                if (bullet.myParticleSystem != null)
-                    bullet.myParticleSystem.position = bullet.position;
                 BasicActor hit = null;
                 foreach (BasicActor actor in escapeEngine.actorManager.Actors)
                     if (actor != bullet.actorSource && Vector3.Distance(actor.Position, bullet.position) < Bullet.hitRadius)
@@ -72,7 +70,6 @@ namespace FenriTro.Actors
         public const float range = 1500f;
         public const float hitRadius = 50f;
 
-        public EscapeEngine escapeEngine;
         public Vector3 velocity;
         public Vector3 startPosition;
         public Vector3 position;
@@ -86,7 +83,6 @@ namespace FenriTro.Actors
 
         public Bullet(EscapeEngine escapeEngine, Vector3 velocity, Vector3 startPosition)
         {
-            this.escapeEngine = escapeEngine;
             this.velocity = velocity;
             this.startPosition = startPosition;
             position = startPosition;
@@ -94,12 +90,10 @@ namespace FenriTro.Actors
     }
 
     /// <summary>
-    /// A burst of particles at a place, kept for its lifetime in milliseconds.
+    /// A burst of particles, kept for its lifetime in milliseconds.
     /// </summary>
     public class EscapeParticleSystem
     {
-        public EscapeEngine escapeEngine;
-        public Vector3 position;
         public double age;
         public double lifeTime;
 
@@ -110,8 +104,6 @@ namespace FenriTro.Actors
 
         public EscapeParticleSystem(EscapeEngine escapeEngine, Vector3 position, double lifeTime)
         {
-            this.escapeEngine = escapeEngine;
-            this.position = position;
             this.lifeTime = lifeTime;
         }
     }

@@ -8,14 +8,9 @@ namespace BEPUphysics.Entities.Prefabs
     /// </summary>
     public class Cylinder : Entity
     {
-        public readonly float Height;
-        public readonly float Radius;
-
         public Cylinder(Vector3 position, float height, float radius, float mass)
             : base(position, new Vector3(radius, height / 2, radius), mass)
         {
-            Height = height;
-            Radius = radius;
         }
     }
 }

@@ -6,7 +6,8 @@ namespace BEPUphysics.NarrowPhaseSystems.Pairs
 {
     /// <summary>
     /// A touching pair. A is always a dynamic body; the normal is the way A leaves B, and the depth
-    /// is how far they overlap (negative within the contact margin).
+    /// is how far they overlapped when found (negative within the contact margin), or 0 once the
+    /// solver has pushed them apart.
     /// </summary>
     public class CollidablePairHandler
     {
