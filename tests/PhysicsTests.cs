@@ -39,21 +39,21 @@ namespace FenriTro.Tests
         }
 
         [Fact]
-        public void ABodyComesToRestOnAMeshAndOnABox()
+        public void ABodyComesToRestOnAMeshAndOnAFlatBox()
         {
             Space space = NewSpace();
             space.Add(Floor(0));
             Entity onMesh = new Entity(new Vector3(0, 30, 0), Vector3.One, 1);
-            Box ground = new Box(new Vector3(20, 0, 0), 10, 2, 10);
+            Box ground = new Box(new Vector3(20, 5, 0), 10, 0, 10);
             Entity onBox = new Entity(new Vector3(20, 30, 0), Vector3.One, 1);
             space.Add(onMesh);
             space.Add(ground);
             space.Add(onBox);
             Step(space, 120);
             Assert.Equal(1f, onMesh.Position.Y, 1);
-            Assert.Equal(2f, onBox.Position.Y, 1);
+            Assert.Equal(6f, onBox.Position.Y, 1);
             Assert.Equal(0f, onMesh.LinearVelocity.Y, 1);
-            Assert.Equal(new Vector3(20, 0, 0), ground.Position);
+            Assert.Equal(new Vector3(20, 5, 0), ground.Position);
         }
 
         [Fact]

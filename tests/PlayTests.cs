@@ -186,10 +186,11 @@ namespace FenriTro.Tests
                 Body.Position = platform.Position + new Vector3(0, 3.02f, 0);
                 Play(1);
                 Vector3 platformStart = platform.Position, bodyStart = Body.Position;
-                Play(60);
+                Play(90);
                 float moved = platform.Position.Z - platformStart.Z;
                 Assert.True(Math.Abs(moved) > 1f);
                 Assert.Equal(moved, Body.Position.Z - bodyStart.Z, 0);
+                Assert.Equal(bodyStart.Y - platformStart.Y, Body.Position.Y - platform.Position.Y, 1);
                 Assert.True(Engine.character.CharacterController.SupportFinder.HasSupport);
             });
         }

@@ -208,8 +208,8 @@ namespace BEPUphysics
         }
 
         /// <summary>
-        /// The normal points from b towards a: the way a must move to leave b. The depth is the
-        /// overlap along it, negative while the boxes are apart.
+        /// The normal points from b towards a: the way a must move to leave b. The depth is how far
+        /// it must move, negative while the boxes are apart.
         /// </summary>
         static bool BoxBox(BoundingBox a, BoundingBox b, out Vector3 normal, out float depth)
         {
@@ -218,7 +218,8 @@ namespace BEPUphysics
             Vector3 aCenter = (a.Min + a.Max) / 2, bCenter = (b.Min + b.Max) / 2;
             for (int axis = 0; axis < 3; axis++)
             {
-                float overlap = Math.Min(Get(a.Max, axis), Get(b.Max, axis)) - Math.Max(Get(a.Min, axis), Get(b.Min, axis));
+                // For a flat box inside a body this is more than the width they share.
+                float overlap = Get(a.Max - a.Min + b.Max - b.Min, axis) / 2 - Math.Abs(Get(aCenter - bCenter, axis));
                 if (overlap <= -ContactMargin)
                     return false;
                 // A wide flat box overlaps a small one fully on its long axes, so the shallowest
