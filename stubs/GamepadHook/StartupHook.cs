@@ -22,6 +22,10 @@ internal class StartupHook
         "LeftShoulder", "RightShoulder", "DPadUp", "DPadDown", "DPadLeft", "DPadRight" };
     static readonly string[] Axes = { "LeftX", "LeftY", "RightX", "RightY", "LeftTrigger", "RightTrigger" };
 
+    // A tap holds its button this long and then leaves it released as long, so that a game
+    // drawing a few frames a second reads both.
+    const int TapMilliseconds = 400;
+
     static IntPtr joystick;
 
     public static void Initialize()
@@ -49,7 +53,7 @@ internal class StartupHook
             {
                 case "press": SetButton(words[1], 1); break;
                 case "release": SetButton(words[1], 0); break;
-                case "tap": SetButton(words[1], 1); Thread.Sleep(100); SetButton(words[1], 0); break;
+                case "tap": SetButton(words[1], 1); Thread.Sleep(TapMilliseconds); SetButton(words[1], 0); Thread.Sleep(TapMilliseconds); break;
                 case "axis":
                     if (words.Length > 2)
                         SetAxis(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
