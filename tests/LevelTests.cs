@@ -91,6 +91,10 @@ namespace FenriTro.Tests
                 Run(script);
                 Assert.False(script.bScriptFinished);
                 Assert.Equal(MainMenu.menuModeEnum.LevelSelectionMode, Engine.mainMenu.currentMenuMode);
+
+                EscapeEngineScript unblocked = Script("rotate player>1", "rotate player>2");
+                Run(unblocked);
+                Assert.True(unblocked.bScriptFinished);
             });
         }
 

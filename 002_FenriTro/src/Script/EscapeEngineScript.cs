@@ -34,7 +34,7 @@ namespace FenriTro.Script {
       scriptInstructions = new List<string>();
       // populate the script instructions
       string nextLine;
-      StreamReader myFile = new StreamReader(filePath);
+      using StreamReader myFile = new StreamReader(filePath);
       while ((nextLine = myFile.ReadLine()) != null) {
         if (nextLine != "") {
           if (!nextLine.StartsWith("//", StringComparison.Ordinal)) {
@@ -62,7 +62,9 @@ namespace FenriTro.Script {
           currentLineIndex = readIndex;
           return;
         }
-        if (currentLineIndex == (scriptInstructions.Count - 1)) {
+        if (bScriptFinished || !bScriptActive)
+          return;
+        if (readIndex == (scriptInstructions.Count - 1)) {
           bScriptFinished = true;
         }
       }
