@@ -210,12 +210,12 @@ namespace FenriTro.Actors
                     //very simple distance check
                     if (Vector3.Distance(Position, a.Position) < 1500)
                     {
-                        // This uses the same bearing formula as faceTarget, so the comparison
-                        // against -Direction happens in the same angle frame.
-                        tmpTargetingAngle = -getAngle(a.Position, this.Position) - 1.57f;
+                        // This is faceTarget's bearing negated, so it compares against -Direction
+                        // and its negation is the Direction that faces the target.
+                        tmpTargetingAngle = getAngle(this.Position, a.Position) + 1.57f;
 
                         if (tmpTargetingAngle < -Direction + (float)(0.6) & tmpTargetingAngle > -Direction - (float)(0.6))
-                            return -tmpTargetingAngle - 1.57f;
+                            return -tmpTargetingAngle;
 
                     }
                 }
@@ -235,7 +235,7 @@ namespace FenriTro.Actors
             Matrix LeftArm;
 
             LeftArm = Matrix.CreateTranslation(getBonePosition("leftarm2")) *
-                              Matrix.CreateScale(1.0f) *
+                              Matrix.CreateScale(0.04f) *
                               Matrix.CreateRotationY(Direction) *
                               Matrix.CreateTranslation(Position);
 
@@ -247,7 +247,7 @@ namespace FenriTro.Actors
             Matrix RightArm;
 
             RightArm = Matrix.CreateTranslation(getBonePosition("rightarm2")) *
-                              Matrix.CreateScale(1.0f) *
+                              Matrix.CreateScale(0.04f) *
                               Matrix.CreateRotationY(Direction) *
                               Matrix.CreateTranslation(Position);
 
@@ -481,8 +481,7 @@ namespace FenriTro.Actors
                 {
 
                     var effect = myActorType.normalMapingEffect;
-                    // The main model is drawn at 0.04 scale, but the arm positions in
-                    // getActors*ArmPosition use scale 1.
+                    // The main model is drawn at 0.04 scale, as getActors*ArmPosition assumes.
                     var worldMatrix = Matrix.CreateScale(0.04f) * Matrix.CreateRotationY(Direction) * Matrix.CreateTranslation(Position);
                     var worldInverseTransposeMatrix = Matrix.Transpose(Matrix.Invert(worldMatrix));
                     var worldViewProjecionMatrix = worldMatrix * view * projection;

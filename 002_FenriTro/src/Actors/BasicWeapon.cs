@@ -112,9 +112,10 @@ namespace FenriTro.Actors
 
         void ReloadWeapon()
         {
-            // Refills to the full count whatever was left, e.g. 3 of 12 becomes 12; the state is
-            // left unchanged.
+            // Refills to the full count whatever was left, e.g. 3 of 12 becomes 12, and makes the
+            // weapon Ready again.
             currentMagazineSize = fullMagazineSize;
+            currentWeaponState = WeaponState.Ready;
         }
 
 
@@ -147,6 +148,7 @@ namespace FenriTro.Actors
             else           
             {
                 FireProjectile();
+                currentMagazineSize--;
                 // Wait makes later fire and reload orders do nothing.
                 currentWeaponState = WeaponState.Wait;
             }
