@@ -197,6 +197,7 @@ namespace FenriTro.Menu
         public displayAchievement(EscapeEngine escapeEngine)
         {
             this.escapeEngine = escapeEngine;
+            textFont = escapeEngine.mainMenu.menuFont;
             gameTime = escapeEngine.gameTime;
             achievementDisplayStart = gameTime.TotalGameTime.TotalMilliseconds;
         }
@@ -230,7 +231,7 @@ namespace FenriTro.Menu
             }
             else if (gameTime.TotalGameTime.TotalMilliseconds > achievementDisplayStart + achievementFadeStart)
             {
-                if (currentAchievementOpacity > 1)
+                if (currentAchievementOpacity > 0)
                 {
                     currentAchievementOpacity -= achievementFadeRate * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 }
@@ -239,8 +240,8 @@ namespace FenriTro.Menu
             // Opens and closes its own batch, so this must not run between another Begin and End
             // on the same spriteBatch.
             escapeEngine.spriteBatch.Begin();
-            escapeEngine.spriteBatch.DrawString(textFont, activeAchievement.title, new Vector2(250, 600), Color.DarkOrange);
-            escapeEngine.spriteBatch.DrawString(textFont, activeAchievement.description, new Vector2(250, 630), Color.White);
+            escapeEngine.spriteBatch.DrawString(textFont, activeAchievement.title, new Vector2(250, 600), Color.DarkOrange * currentAchievementOpacity);
+            escapeEngine.spriteBatch.DrawString(textFont, activeAchievement.description, new Vector2(250, 630), Color.White * currentAchievementOpacity);
             escapeEngine.spriteBatch.End();
         }
     }

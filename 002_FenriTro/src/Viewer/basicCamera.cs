@@ -35,7 +35,7 @@ namespace FenriTro.Viewer
         /// </summary>
         public void reverseCamera180()
         {
-                float angle = this.getAngle(currentCameraPosition, currentCameraTarget) - ((float)Math.PI / 2);
+                float angle = this.getAngle(currentCameraPosition, currentCameraTarget) + ((float)Math.PI / 2);
                 desiredCameraPosition = new Vector3(
                     currentCameraTarget.X - (float)Math.Sin(angle) * 200,
                     150,

@@ -105,7 +105,7 @@ namespace BEPUphysicsDemos.AlternateMovement.SimpleCharacter
                 totalMovement += gamePadInput.ThumbSticks.Left.X * new Vector2(right.X, right.Z);
                 // Normalizing drops stick magnitude: a half push (0.5, 0) gives the same direction
                 // of length 1 as a full push.
-                CharacterController.MovementDirection = Vector2.Normalize(totalMovement);
+                CharacterController.MovementDirection = totalMovement == Vector2.Zero ? Vector2.Zero : Vector2.Normalize(totalMovement);
 
                 // Jumps once per press, on the frame A goes down.
                 if (previousGamePadInput.IsButtonUp(Buttons.A) && gamePadInput.IsButtonDown(Buttons.A))
