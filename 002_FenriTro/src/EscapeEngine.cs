@@ -455,7 +455,7 @@ namespace FenriTro
         void importScriptEvents(String filePath)
         {
             string s = null;
-            StreamReader sr = new StreamReader(filePath);
+            using StreamReader sr = new StreamReader(filePath);
 
             while ((s = sr.ReadLine()) != null)
             {
@@ -476,7 +476,7 @@ namespace FenriTro
         void importTimeCoins(String filePath)
         {
             string s = null;
-            StreamReader sr = new StreamReader(filePath);
+            using StreamReader sr = new StreamReader(filePath);
 
             // The list is replaced, so a second import drops the earlier coins.
             escapeCoins = new List<EscapeTimeCoin>();
@@ -506,7 +506,7 @@ namespace FenriTro
         void importPlatforms(String filePath)
         {
             string s = null;
-            StreamReader sr = new StreamReader(filePath);
+            using StreamReader sr = new StreamReader(filePath);
 
             escapePlatforms = new List<EscapeMovingPlatform>();
 

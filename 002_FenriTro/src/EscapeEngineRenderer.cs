@@ -333,7 +333,7 @@ namespace FenriTro
             Texture2D cookie = escapeEngine.Content.Load<Texture2D>("SpotCookie");
 
             string line;
-            System.IO.StreamReader lightFile = new System.IO.StreamReader(filePath);
+            using System.IO.StreamReader lightFile = new System.IO.StreamReader(filePath);
             while ((line = lightFile.ReadLine()) != null)
             {
                 if (line != "")
@@ -375,7 +375,7 @@ namespace FenriTro
         public void ReadLights(string filePath)
         {
             string line;
-            System.IO.StreamReader lightFile = new System.IO.StreamReader(filePath);
+            using System.IO.StreamReader lightFile = new System.IO.StreamReader(filePath);
             while ((line = lightFile.ReadLine()) != null)
             {
                 if (line != "")

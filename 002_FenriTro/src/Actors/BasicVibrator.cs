@@ -49,12 +49,11 @@ namespace FenriTro.Actors {
             GamePad.SetVibration(escapeEngine.mainMenu.identifyControler.controllingPlayer, vibrate.Lstrength, vibrate.Rstrength);
           else {
             vibrate.deadEvent = true;
-            GamePad.SetVibration(escapeEngine.mainMenu.identifyControler.controllingPlayer, 0.0f, 0.0f);
           }
         }
       }
 
-      if (vibrations.Count == 0)
+      if (!vibrations.Exists(v => !v.deadEvent))
         GamePad.SetVibration(escapeEngine.mainMenu.identifyControler.controllingPlayer, 0.0f, 0.0f);
     }
 

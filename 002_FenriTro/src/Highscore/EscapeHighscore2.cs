@@ -66,7 +66,7 @@ namespace FenriTro.Highscore
 
         public static void SaveHighScores(HighScoreData data, string filename)
         {
-            string filepath = "highscores.dat";
+            string filepath = filename;
 
             using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
             {

@@ -45,9 +45,8 @@ namespace FenriTro.Menu
             string strForDisplay;
 
             // Seconds with two decimals, for example 12345 ms becomes "12.35" (5 glyphs). The
-            // format uses the current culture, so a comma separator falls into the default case
-            // and leaves a gap.
-            strForDisplay = ((float)(t/1000)).ToString("0.00");
+            // invariant culture keeps '.' as the separator whatever the machine's locale.
+            strForDisplay = ((float)(t/1000)).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
             int rectWidth = 96;
             // count goes up for every character, even one that draws nothing, so each keeps its
             // 96-pixel slot.

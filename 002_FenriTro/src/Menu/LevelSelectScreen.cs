@@ -354,7 +354,7 @@ namespace FenriTro.Menu
             // Draws the computer screen render target first so the background texture is layered
             // over it; both are stretched to a fixed 1280x720.
             spriteBatch.Draw(mainMenu.escapeEngine.computerScreen.ScreenRenderTarget, new Rectangle(0, 0, 1280, 720), Color.White);
-            spriteBatch.Draw(tex_Background, new Rectangle(0, 0, 1280, 720), new Color(1.0f, 1.0f, 1.0f, 1.0f));//draw menu background
+            spriteBatch.Draw(tex_Background, new Rectangle(0, 0, 1280, 720), bgColor);//draw menu background
             
             spriteBatch.End();
 

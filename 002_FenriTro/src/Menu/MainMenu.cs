@@ -322,7 +322,7 @@ namespace FenriTro.Menu
             HexColor.G = (byte)(255 * bgAlpha);
             HexColor.B = (byte)(255 * bgAlpha);
 
-            if (bgAlpha < .8f)
+            if (bgAlpha <= .8f)
                 bgAlphaDelta = .0005f;
             if (bgAlpha > .99f)
                 bgAlphaDelta = -.0005f;
@@ -330,7 +330,7 @@ namespace FenriTro.Menu
             bgAlpha += bgAlphaDelta;
 
             spriteBatch.Draw(escapeEngine.computerScreen.ScreenRenderTarget, new Rectangle(0, 0, 1280, 720), Color.White);
-            spriteBatch.Draw(menuTitleArt, new Rectangle(0, 0, 1280, 720), HexColor);
+            spriteBatch.Draw(menuBackGround, new Rectangle(0, 0, 1280, 720), HexColor);
             spriteBatch.Draw(menuTitleArt, new Rectangle(0, 0, 1280, 720), HexColor);
             spriteBatch.End();
         }

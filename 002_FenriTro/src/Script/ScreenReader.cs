@@ -16,7 +16,7 @@ namespace FenriTro.Script
         {
             string line;
 
-            StreamReader fileIn = new StreamReader(filePath); //open the file with a stream reader.
+            using StreamReader fileIn = new StreamReader(filePath); //open the file with a stream reader.
             ScreenInformation screenInfo = new ScreenInformation();
             while ((line = fileIn.ReadLine()) != null)
             {

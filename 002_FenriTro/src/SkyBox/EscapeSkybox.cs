@@ -59,7 +59,7 @@ namespace FenriTro.SkyBox
                     effect.AmbientLightColor = new Vector3(1,1,1);
                      effect.View = view;
                      effect.Projection = projection;
-                     effect.World = world;
+                     effect.World = transforms[mesh.ParentBone.Index] * world;
 
                   }
                   mesh.Draw();

@@ -85,16 +85,14 @@ namespace FenriTro.userInterface
             // between keeps the middle colour.
             if (currentPlayer.Health >= 80)
             {
-                // The float Color constructor clamps each channel to 0..1, so 127f, 221f and 47f
-                // all come out as full intensity.
-                healthBarColor = new Color(127f, 0f, 0f, textAlpha);
+                healthBarColor = new Color(127f / 255, 0f, 0f, textAlpha);
                 spriteBatch.DrawString(spriteFont, "Overcharged!", new Vector2(228, 40), effectColor);
             }
             else if (currentPlayer.Health < 80 & currentPlayer.Health >= 20)
-            { healthBarColor = new Color(221f, 100f, 0f, textAlpha); }
+            { healthBarColor = new Color(221f / 255, 100f / 255, 0f, textAlpha); }
             else if (currentPlayer.Health < 20)
             {
-                healthBarColor = new Color(47f, 0f, 0f, textAlpha);
+                healthBarColor = new Color(47f / 255, 0f, 0f, textAlpha);
                 spriteBatch.DrawString(spriteFont, "Critical Battery", new Vector2(228, 640), effectColor);
             }
             
