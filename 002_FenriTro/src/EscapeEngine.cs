@@ -464,7 +464,7 @@ namespace FenriTro
                     // Blank lines and lines starting with "//" are skipped. Each other line is
                     // comma-separated and parsed with the invariant culture, so "." is always the
                     // decimal point.
-                    if (!(s.Substring(0, 2) == "//"))
+                    if (s.Substring(0, 2) != "//")
                     {
                         String[] words = s.Split(',');
                         Script.EscapeEngineScript newEvent = new Script.EscapeEngineScript(filePath, this);
@@ -485,7 +485,7 @@ namespace FenriTro
             {
                 if (s != "")
                 {
-                    if (!(s.Substring(0, 2) == "//"))
+                    if (s.Substring(0, 2) != "//")
                     {
                         // Coin line format is name, value in ms, x, y, z.
                         String[] words = s.Split(',');
@@ -514,7 +514,7 @@ namespace FenriTro
             {
                 if (s != "")
                 {
-                    if (!(s.Substring(0, 2) == "//"))
+                    if (s.Substring(0, 2) != "//")
                     {
                         String[] words = s.Split(',');
 
@@ -637,11 +637,11 @@ namespace FenriTro
             // The leading spaces keep the digits lined up as the number loses a digit. For
             // example, 123456 ms draws "123.46" in white, 12345 ms draws " 12.35" in orange and
             // 5000 ms draws "  5.00" in red.
-            if (playCountDown / 1000.0 > 99.9999008178711)
+            if (playCountDown / 1000.0 > 99.9999f)
             {
                 spriteBatch.DrawString(mainMenu.menuFontTitle, ((float)playCountDown / 1000.0f).ToString("0.00"), new Vector2(350.0f, 10.0f), Color.White);
             }
-            else if (playCountDown / 1000.0 > 9.99999046325684)
+            else if (playCountDown / 1000.0 > 9.99999f)
             {
                 spriteBatch.DrawString(mainMenu.menuFontTitle, " " + ((float)playCountDown / 1000.0f).ToString("0.00"), new Vector2(350.0f, 10.0f), Color.Orange);
             }
@@ -794,7 +794,7 @@ namespace FenriTro
                 if (dSprintTime > 0.0)
                 {
                     character.CharacterController.HorizontalMotionConstraint.Speed = 25.5f;
-                    dSprintTime -= (double)gameTime.ElapsedGameTime.Milliseconds;
+                    dSprintTime -= gameTime.ElapsedGameTime.Milliseconds;
                 }
                 else
                 {
@@ -804,7 +804,7 @@ namespace FenriTro
             else
             {
                 character.CharacterController.HorizontalMotionConstraint.Speed = 17.5f;
-                dSprintTime += (double)(gameTime.ElapsedGameTime.Milliseconds / 2);
+                dSprintTime += gameTime.ElapsedGameTime.Milliseconds / 2;
                 // The budget is capped at 2000 ms so it never grows beyond one full sprint.
                 if (dSprintTime > 2000.0)
                 {
@@ -825,7 +825,7 @@ namespace FenriTro
             chaseCam.ChasePosition = playerActor.Position;
             // With Direction 0 the chase direction is (0, 0, −1). The angle is turned into a unit
             // vector on the ground plane.
-            chaseCam.ChaseDirection = new Vector3((float)Math.Sin((double)(-playerActor.Direction)) * (float)(1), 0, (float)(-Math.Cos((double)(-playerActor.Direction))) * (float)(1));
+            chaseCam.ChaseDirection = new Vector3((float)Math.Sin(-playerActor.Direction), 0, (float)-Math.Cos(-playerActor.Direction));
             
             chaseCam.ChaseDirection.Normalize();
             chaseCam.Up = new Vector3(0.0f, 1.0f, 0.0f);

@@ -87,11 +87,9 @@ namespace FenriTro.Actors
                 float vDistance = -2f;
                 Vector3 v = new Vector3();
 
-                v.X = (float)Math.Sin((double)-Direction) * vDistance;
-                v.Z = (float)-Math.Cos((double)-Direction) * vDistance;
+                v.X = (float)Math.Sin(-Direction) * vDistance;
+                v.Z = (float)-Math.Cos(-Direction) * vDistance;
                 v.Y = 0;
-
-                Ray r = new Ray(Position, v);
 
                 Bullet b = new Bullet(escapeEngine, v, getActorsRightArmPosition());
                 b.actorSource = this;
@@ -134,11 +132,9 @@ namespace FenriTro.Actors
                 float vDistance = -2f;
                 Vector3 v = new Vector3();
 
-                v.X = (float)Math.Sin((double)-Direction) * vDistance;
-                v.Z = (float)-Math.Cos((double)-Direction) * vDistance;
+                v.X = (float)Math.Sin(-Direction) * vDistance;
+                v.Z = (float)-Math.Cos(-Direction) * vDistance;
                 v.Y = 0;
-
-                Ray r = new Ray(Position, v);
 
                 Bullet b = new Bullet(escapeEngine, v, getActorsLeftArmPosition());
                 b.actorSource = this;
@@ -174,7 +170,7 @@ namespace FenriTro.Actors
         /// </summary>
         public bool PrimaryWeaponReadyToFire()
         {
-            if (primaryWeaponFiredLast + (double)(myActorType.Stats.attackSpeed) < escapeEngine.playTimeInMilliseconds)
+            if (primaryWeaponFiredLast + myActorType.Stats.attackSpeed < escapeEngine.playTimeInMilliseconds)
             {
                 return true;
             }
@@ -186,7 +182,7 @@ namespace FenriTro.Actors
 
         public bool SecondaryWeaponReadyToFire()
         {
-            if (secondaryWeaponFiredLast + (double)(myActorType.Stats.attackSpeed) < escapeEngine.playTimeInMilliseconds)
+            if (secondaryWeaponFiredLast + myActorType.Stats.attackSpeed < escapeEngine.playTimeInMilliseconds)
             {
                 return true;
             }
@@ -214,7 +210,7 @@ namespace FenriTro.Actors
                         // and its negation is the Direction that faces the target.
                         tmpTargetingAngle = getAngle(this.Position, a.Position) + 1.57f;
 
-                        if (tmpTargetingAngle < -Direction + (float)(0.6) & tmpTargetingAngle > -Direction - (float)(0.6))
+                        if (tmpTargetingAngle < -Direction + 0.6f & tmpTargetingAngle > -Direction - 0.6f)
                             return -tmpTargetingAngle;
 
                     }
@@ -338,8 +334,8 @@ namespace FenriTro.Actors
 
                 // The step is speed × elapsed ms × 0.08. For example, speed -5 over 16 ms at
                 // Direction 0 moves +6.4 along Z.
-                v.X = (float)Math.Sin((double)-Direction) * currentSpeed * (float)(gameTime.ElapsedGameTime.TotalMilliseconds) * (float)(0.08);
-                v.Z = (float)-Math.Cos((double)-Direction) * currentSpeed * (float)(gameTime.ElapsedGameTime.TotalMilliseconds) * (float)(0.08);
+                v.X = (float)Math.Sin(-Direction) * currentSpeed * (float)(gameTime.ElapsedGameTime.TotalMilliseconds) * 0.08f;
+                v.Z = (float)-Math.Cos(-Direction) * currentSpeed * (float)(gameTime.ElapsedGameTime.TotalMilliseconds) * 0.08f;
                 v.Y = 0;
 
 
@@ -564,16 +560,15 @@ namespace FenriTro.Actors
         public float getAngle(Vector3 v1, Vector3 v2)
         {
 
-            Vector3 d = (v1 - v2);
+            Vector3 d = v1 - v2;
 
             if (d.X == 0 && d.Z == 0)
             {
-                return (0);
+                return 0;
             }
             else
             {
-                float a = (float)Math.Atan2(d.Z, d.X);
-                return a;
+                return (float)Math.Atan2(d.Z, d.X);
             }
 
 
