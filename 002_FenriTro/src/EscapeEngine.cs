@@ -552,8 +552,7 @@ namespace FenriTro
                         space.Add(mover);
                         space.Add(platform);
 
-                        Path<Vector3> path = platformPath;
-                        escapePlatforms.Add(new EscapeMovingPlatform(path, mover, escapeEngineRenderer.platformModel));
+                        escapePlatforms.Add(new EscapeMovingPlatform(platformPath, mover, escapeEngineRenderer.platformModel));
                     }
                 }
             }
@@ -891,20 +890,16 @@ namespace FenriTro
         }
         void drawSpotShadow(Matrix m)
         {
-            ModelMesh mesh;
-            BasicEffect be;
-
             for (int i_Mesh = 0; i_Mesh < spotShadow.Meshes.Count; i_Mesh++)
             {
-                mesh = spotShadow.Meshes[i_Mesh];
+                ModelMesh mesh = spotShadow.Meshes[i_Mesh];
                 foreach (BasicEffect e in mesh.Effects)
                 {
-                    be = e;
                     // The lighting and blend state are set on every effect before Draw, because
                     // the device blend state is shared.
-                    ConfigureEffectLighting(be);
-                    be.GraphicsDevice.BlendState = shadowBlendState;
-                    ConfigureEffectMatrices(be, m, Camera.ViewMatrix, Camera.ProjectionMatrix);
+                    ConfigureEffectLighting(e);
+                    e.GraphicsDevice.BlendState = shadowBlendState;
+                    ConfigureEffectMatrices(e, m, Camera.ViewMatrix, Camera.ProjectionMatrix);
                 }
                 mesh.Draw();
             }

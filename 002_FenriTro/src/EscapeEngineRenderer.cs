@@ -113,9 +113,7 @@ namespace FenriTro
                     //first, transform the bounding sphere to the appropriate position
                     //by extracting the translation compenent of the matrix
                     Vector3 sphereWorldTranslation = boneData[modelMesh.ParentBone.Index].Translation;
-                    Vector3 cameraPos = cameraPosition;
-
-                    if (Vector3.Distance(sphereWorldTranslation, cameraPos) < 150)
+                    if (Vector3.Distance(sphereWorldTranslation, cameraPosition) < 150)
                     {
                         BoundingSphere boundingSphere = modelMesh.BoundingSphere;
                         boundingSphere.Center = sphereWorldTranslation;

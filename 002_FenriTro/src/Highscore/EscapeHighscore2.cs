@@ -66,13 +66,11 @@ namespace FenriTro.Highscore
 
         public static void SaveHighScores(HighScoreData data, string filename)
         {
-            string filepath = filename;
-
             using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
             {
                 // FileMode.Create replaces any existing file, so every save rewrites the whole
                 // table.
-                using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(filepath, FileMode.Create,
+                using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(filename, FileMode.Create,
                         isolatedStorage))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(HighScoreData));
@@ -83,12 +81,10 @@ namespace FenriTro.Highscore
 
         public void LoadHighScores()
         {
-            string filepath = "highscores.dat";
-
             using (IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication())
             {
                 // FileMode.Open throws if the file does not exist.
-                using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(filepath, FileMode.Open,
+                using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(HighScoresFilename, FileMode.Open,
                         isolatedStorage))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(HighScoreData));

@@ -29,9 +29,7 @@ namespace FenriTro.Map
         {
             this.myMesh = myMesh;
             this.world = world;
-            string s = myMesh.Name;
-            s = s.Substring(5);
-            name = s;
+            name = myMesh.Name.Substring(5);
         }
 
         /// <summary>

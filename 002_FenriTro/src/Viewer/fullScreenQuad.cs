@@ -17,10 +17,9 @@ namespace FenriTro.Viewer
 
         public fullScreenQuad(GraphicsDevice device)
         {
-            // build pointLightVerticesList using vertex with position and texture coordinate x and y
-            CustomVertex1[] pointLightVerticesList = new CustomVertex1[3];
+            // build quadVertices using vertex with position and texture coordinate x and y
              // Vertex order: 0 bottom-left, 1 top-left, 2 bottom-right, 3 top-right.
-             pointLightVerticesList = new CustomVertex1[4]
+             CustomVertex1[] quadVertices = new CustomVertex1[4]
              {
                 new CustomVertex1(new Vector3(-1, -1, 0), new Vector2(0, 1)),
                 new CustomVertex1(new Vector3(-1, 1, 0), new Vector2(0, 0)),
@@ -29,7 +28,7 @@ namespace FenriTro.Viewer
              };
             // Create the vertex buffer using the array that stores our two triangles' vertex data
        vertexBuffer = new VertexBuffer(device, CustomVertex1.VertexDeclaration, 4, BufferUsage.WriteOnly);
-      vertexBuffer.SetData(pointLightVerticesList);
+      vertexBuffer.SetData(quadVertices);
 
       short[] ib = new short[6];
 
