@@ -335,7 +335,7 @@ namespace FenriTro
             Model gm = Content.Load<Model>("Levels/LevelGraphics/GeoMenu ALT3");
             TriangleMesh.GetVerticesAndIndicesFromModel(gm, out vertices, out indices);
             StaticMesh mesh = new BEPUphysics.Collidables.StaticMesh(vertices, indices,
-                new AffineTransform(new Vector3(0.0f, 0.0f, 0.0f)));
+                new AffineTransform(Vector3.Zero));
             mesh.Events.InitialCollisionDetected += new BEPUphysics.Collidables.Events.InitialCollisionDetectedEventHandler<StaticMesh>(LevelCollisionDetected);
             mesh.CollisionRules.Group = levelGeometry;
             space.Add(mesh);
@@ -343,7 +343,7 @@ namespace FenriTro
             gm = Content.Load<Model>("Levels/LevelGraphics/invisibleBridgesData");
             TriangleMesh.GetVerticesAndIndicesFromModel(gm, out vertices, out indices);
             mesh = new BEPUphysics.Collidables.StaticMesh(vertices, indices,
-                new AffineTransform(new Vector3(0.0f, 0.0f, 0.0f)));
+                new AffineTransform(Vector3.Zero));
             mesh.Events.InitialCollisionDetected += new BEPUphysics.Collidables.Events.InitialCollisionDetectedEventHandler<StaticMesh>(LevelCollisionDetected);
             mesh.CollisionRules.Group = levelGeometry;
             space.Add(mesh);
@@ -351,7 +351,7 @@ namespace FenriTro
             gm = Content.Load<Model>("Levels/LevelGraphics/lava");
             TriangleMesh.GetVerticesAndIndicesFromModel(gm, out vertices, out indices);
             mesh = new BEPUphysics.Collidables.StaticMesh(vertices, indices,
-                new AffineTransform(new Vector3(0.0f, 0.0f, 0.0f)));
+                new AffineTransform(Vector3.Zero));
             mesh.Events.InitialCollisionDetected += new BEPUphysics.Collidables.Events.InitialCollisionDetectedEventHandler<StaticMesh>(LavaCollisionDetected);
             mesh.CollisionRules.Group = levelGeometry;
             space.Add(mesh);
@@ -416,7 +416,7 @@ namespace FenriTro
             Model gm = Content.Load<Model>("Levels/LevelGraphics/GeoMenu ALT3");
             TriangleMesh.GetVerticesAndIndicesFromModel(gm, out vertices, out indices);
             StaticMesh mesh = new BEPUphysics.Collidables.StaticMesh(vertices, indices,
-                new AffineTransform(new Vector3(0.0f, 0.0f, 0.0f)));
+                new AffineTransform(Vector3.Zero));
             space.Add(mesh);
 
             Camera = new Camera(
@@ -540,7 +540,7 @@ namespace FenriTro
                         platformPath.ControlPoints.Add(6, endPos);
 
                         //Create path following platform entity
-                        Box platform = new Box(new Vector3(0, 0, 0), 10, 0, 10);
+                        Box platform = new Box(Vector3.Zero, 10, 0, 10);
 
                         platform.CollisionInformation.Events.InitialCollisionDetected += new BEPUphysics.Collidables.Events.InitialCollisionDetectedEventHandler<BEPUphysics.Collidables.MobileCollidables.EntityCollidable>(PlatformCollisionDetected);
 
@@ -827,7 +827,7 @@ namespace FenriTro
             chaseCam.ChaseDirection = new Vector3((float)Math.Sin(-playerActor.Direction), 0, (float)-Math.Cos(-playerActor.Direction));
             
             chaseCam.ChaseDirection.Normalize();
-            chaseCam.Up = new Vector3(0.0f, 1.0f, 0.0f);
+            chaseCam.Up = Vector3.Up;
         }
 
         void AdjustCameraTarget()

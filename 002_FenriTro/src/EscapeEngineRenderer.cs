@@ -313,7 +313,7 @@ namespace FenriTro
         {
             Texture2D cookie = escapeEngine.Content.Load<Texture2D>("fleshlight");
             Lights.SpotLight theLight = new Lights.SpotLight(graphics.GraphicsDevice, Vector3.Zero,
-                Vector3.Zero, new Vector4(1, 1, 1, 1), 1,
+                Vector3.Zero, Vector4.One, 1,
                 false, 256, cookie);
             lightManager.AddLight(theLight);
 

@@ -20,7 +20,7 @@ namespace FenriTro.SkyBox
         {
             this.escapeEngine = escapeEngine;
 
-            view =  Matrix.CreateLookAt(new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 1, 0));
+            view =  Matrix.CreateLookAt(Vector3.Zero, Vector3.UnitX, Vector3.Up);
             // Far plane 6000 with near plane 1; the model has to fit inside this range or it gets
             // clipped.
             projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, escapeEngine.GraphicsDevice.Viewport.AspectRatio, 1, 6000);
@@ -56,7 +56,7 @@ namespace FenriTro.SkyBox
                   {
                     // Full white ambient light draws the sky texture at full brightness whatever
                     // the scene lighting is.
-                    effect.AmbientLightColor = new Vector3(1,1,1);
+                    effect.AmbientLightColor = Vector3.One;
                      effect.View = view;
                      effect.Projection = projection;
                      effect.World = transforms[mesh.ParentBone.Index] * world;
