@@ -101,12 +101,12 @@ namespace FenriTro.Tests
                 Play(1, Buttons.X);
                 Assert.Equal(checkpoint, Engine.respawnPosition);
 
-                float light = Engine.fleshLight.getIntensity();
+                float light = Engine.flashLight.getIntensity();
                 Play(1, Buttons.Y);
-                Assert.NotEqual(light > 0, Engine.fleshLight.getIntensity() > 0);
+                Assert.NotEqual(light > 0, Engine.flashLight.getIntensity() > 0);
                 Play(1);
                 Play(1, Buttons.Y);
-                Assert.Equal(light > 0, Engine.fleshLight.getIntensity() > 0);
+                Assert.Equal(light > 0, Engine.flashLight.getIntensity() > 0);
 
                 Body.Position = new Vector3(-400, 40, 400);
                 Play(2, Buttons.LeftShoulder | Buttons.RightShoulder);

@@ -42,7 +42,7 @@ namespace FenriTro
         public double playCountDown = 15000;
         public string playerName = "Unknown";
 
-        public Lights.SpotLight fleshLight;
+        public Lights.SpotLight flashLight;
 
         private SpriteFont font;
 
@@ -288,7 +288,7 @@ namespace FenriTro
             level.levelFolder = "Content/Levels/RD2 Test Level 1/";
             escapeEngineRenderer.models.Add(Content.Load<Model>("Levels/LevelGraphics/fulllevel"));
             escapeEngineRenderer.ReadLights("Content/Levels/LevelGraphics/lights.txt");
-            fleshLight = escapeEngineRenderer.AddFlashLight();
+            flashLight = escapeEngineRenderer.AddFlashLight();
 
             level.testBox = Content.Load<Model>("testBox");
             level.readforcefields();
@@ -326,8 +326,8 @@ namespace FenriTro
             space.ForceUpdater.Gravity = new Vector3(0.0f, -29.81f, 0.0f);
             // Level meshes and the trigger group (detector boxes and platforms) skip broad-phase
             // testing against each other. Their overlaps never make pairs or fire events.
-            CollisionGroupPair display = new CollisionGroupPair(levelGeometry, triggers);
-            CollisionRules.CollisionGroupRules.Add(display, CollisionRule.NoBroadPhase);
+            CollisionGroupPair levelTriggerPair = new CollisionGroupPair(levelGeometry, triggers);
+            CollisionRules.CollisionGroupRules.Add(levelTriggerPair, CollisionRule.NoBroadPhase);
 
             Vector3[] vertices;
             int[] indices;
@@ -397,7 +397,7 @@ namespace FenriTro
             level.levelFolder = "Content/Levels/RD2 Test Level 1/";
             escapeEngineRenderer.models.Add(Content.Load<Model>("Levels/LevelGraphics/GeoMenu ALT3"));
             escapeEngineRenderer.ReadLights("Content/Levels/LevelGraphics/lights.txt");
-            fleshLight = escapeEngineRenderer.AddFlashLight();
+            flashLight = escapeEngineRenderer.AddFlashLight();
 
             level.testBox = Content.Load<Model>("testBox");
             level.readforcefields();
@@ -764,13 +764,13 @@ namespace FenriTro
             // Otherwise it goes to full intensity 1.
             if (lastGamepadState.Buttons.Y == ButtonState.Released && currentGamepadState.Buttons.Y == ButtonState.Pressed)
             {
-                if (fleshLight.getIntensity() > 0.0f)
+                if (flashLight.getIntensity() > 0.0f)
                 {
-                    fleshLight.setIntensity(0.0f);
+                    flashLight.setIntensity(0.0f);
                 }
                 else
                 {
-                    fleshLight.setIntensity(1.0f);
+                    flashLight.setIntensity(1.0f);
                 }
             }
 
@@ -855,8 +855,8 @@ namespace FenriTro
         {
             escapeEngineRenderer.deferredRenderer.TEX2Dcomputerscreen2 = computerScreen.HelpScreenRenderTarget;
             escapeEngineRenderer.deferredRenderer.TEX2Dcomputerscreen3 = computerScreen.NarrowScreenRenderTarget;
-            fleshLight.setPosition(this.Camera.Position);
-            fleshLight.setDirection(Camera.WorldMatrix.Forward);
+            flashLight.setPosition(this.Camera.Position);
+            flashLight.setDirection(Camera.WorldMatrix.Forward);
             escapeEngineRenderer.Render(gameTime, this.Camera.ViewMatrix, this.Camera.ProjectionMatrix, this.Camera.Position);
 
             

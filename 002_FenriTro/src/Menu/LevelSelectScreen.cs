@@ -31,7 +31,7 @@ namespace FenriTro.Menu
         private Texture2D tex_LevelLocked;
         private Texture2D tex_Background;
 
-        public SaveUnlockData saveTest = new SaveUnlockData();
+        public SaveUnlockData saveUnlockData = new SaveUnlockData();
         public SaveGameData saveGameData;
         /// <summary>
         /// One flag per grid cell, indexed SelectionX + SelectionY * 3; the bottom-right cell (2,2)
@@ -93,7 +93,7 @@ namespace FenriTro.Menu
 
             if(saveGameData == null)
             {
-                saveGameData = saveTest.ReadGameData(mainMenu.escapeEngine.mainMenu.identifyControler.controllingPlayer);
+                saveGameData = saveUnlockData.ReadGameData(mainMenu.escapeEngine.mainMenu.identifyControler.controllingPlayer);
                 if (saveGameData != null)
                 {
                     // Copies exactly nine flags, so the saved array must hold at least nine
@@ -117,7 +117,7 @@ namespace FenriTro.Menu
             {
                 saveGameData.levelsLockedArray[i] = this.levelsLockedArray[i];
             }
-            saveTest.SaveGameData(saveGameData,mainMenu.escapeEngine.mainMenu.identifyControler.controllingPlayer);
+            saveUnlockData.SaveGameData(saveGameData,mainMenu.escapeEngine.mainMenu.identifyControler.controllingPlayer);
             
         }
         private void checkButtonX()

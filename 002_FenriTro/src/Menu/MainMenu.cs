@@ -132,7 +132,7 @@ namespace FenriTro.Menu
             identifyControler = new IdentifyController(this);
             aboutScreen = new AboutScreen(this);
             levelSelectScreen = new LevelSelectScreen(this);
-            levelSelectScreen.saveTest.Setup(escapeEngine);
+            levelSelectScreen.saveUnlockData.Setup(escapeEngine);
             loadingScreen = new LoadingScreen(this);
             pauseScreen = new PauseScreen(this);
             deathScreen = new DeathScreen(this);
